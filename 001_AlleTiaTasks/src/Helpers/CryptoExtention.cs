@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Threading.Tasks;
+using PCLCrypto;
+using static PCLCrypto.WinRTCrypto;
+
+namespace AlleTia.Tasks.Helpers
+{
+    public static class CryptoExtention
+    {
+        private static byte[] CreateIV(this string password)
+        {
+            byte[] bytesForIV = UTF8Encoding.UTF8.GetBytes(password);
+            var iVhashProvider = HashAlgorithmProvider.OpenAlgorithm(HashAlgorithm.Md5);
+            byte[] iVHash = iVhashProvider.HashData(bytesForIV);
+            return iVHash;
+        }
+
+        private static byte[] CreateKey(this string password)
+        {
+            byte[] bytesForKey = UTF8Encoding.UTF8.GetBytes(password);
+            var keyhashProvider = HashAlgorithmProvider.OpenAlgorithm(HashAlgorithm.Sha256);
+            byte[] keyHash = keyhashProvider.HashData(bytesForKey);
+            return keyHash;
+        }
+
+        public static async Task<string> Encrypt(this string data, string password)
+        {
+            try
+            {
+                var _key = password.CreateKey();
+                var _iv = password.CreateIV();
+                var myAlg = WinRTCrypto.SymmetricKeyAlgorithmProvider.OpenAlgorithm(SymmetricAlgorithm.AesCbcPkcs7);
+
+                using (var symetricKey = myAlg.CreateSymmetricKey(_key))
+                {
+                    using (MemoryStream stream = new MemoryStream())
+                    {
+                        using (var encryptor = WinRTCrypto.CryptographicEngine.CreateEncryptor(symetricKey, _iv))
+                        {
+                            using (CryptoStream cryptoStream = new CryptoStream(stream, encryptor, CryptoStreamMode.Write))
+                            {
+                                using (StreamWriter writer = new StreamWriter(cryptoStream))
+                                    await writer.WriteAsync(data).ConfigureAwait(false);
+                            }
+                        }
+                        return await Task.FromResult(Convert.ToBase64String(stream.ToArray()));
+                    }
+                }
+            }
+            catch
+            {
+                return await Task.FromResult<string>(null);
+            }
+        }
+
+        public static async Task<string> Decrypt(this string data, string password)
+        {
+            try
+            {
+                var _key = password.CreateKey();
+                var _ive = password.CreateIV();
+                var myAlg = WinRTCrypto.SymmetricKeyAlgorithmProvider.OpenAlgorithm(SymmetricAlgorithm.AesCbcPkcs7);
+
+                using (var symetricKey = myAlg.CreateSymmetricKey(_key))
+                {
+                    byte[] bytDataToDecrypt = Convert.FromBase64String(data);
+                    using (MemoryStream stream = new MemoryStream(bytDataToDecrypt))
+                    {
+                        using (var decryptor = WinRTCrypto.CryptographicEngine.CreateDecryptor(symetricKey, _ive))
+                        {
+                            using (CryptoStream cryptoStream = new CryptoStream(stream, decryptor, CryptoStreamMode.Read))
+                            {
+                                using (StreamReader reader = new StreamReader(cryptoStream))
+                                    return await reader.ReadToEndAsync().ConfigureAwait(false);
+                            }
+                        }
+                    }
+                }
+            }
+            catch
+            {
+                return await Task.FromResult<string>(null);
+            }
+        }
+
+    }
+}

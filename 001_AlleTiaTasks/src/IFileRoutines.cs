@@ -1,0 +1,7 @@
+namespace AlleTia.Tasks
+{
+    public interface IFileRoutines
+    {
+        void OpenFile(string fileName, byte[] bytes);
+    }
+}
