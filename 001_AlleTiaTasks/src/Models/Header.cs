@@ -3,6 +3,16 @@ using AlleTia.Tasks.ViewModels.Base;
 namespace AlleTia.Tasks.Models
 {
     public enum MenuType { Idle, Processing, Controlling, Approving, Documents, Exit }
+
+    /// <summary>
+    /// Пункт меню
+    /// </summary>
+    public class HomeMenuItem : BaseViewModel
+    {
+        public MenuType MenuType { get; set; }
+        public bool IsEnabled { get; set; }
+        public bool IsDisabled => !IsEnabled;
+    }
 }
 
 namespace AlleTia.Tasks.Statics

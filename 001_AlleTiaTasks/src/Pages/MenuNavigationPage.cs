@@ -23,6 +23,7 @@ namespace AlleTia.Tasks.Pages
         /// </summary>
         public void UpadteRootData()
         {
+            (RootPage as IRootNavigationPage)?.LoadData();
         }
     }
 }

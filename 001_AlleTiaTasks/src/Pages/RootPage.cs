@@ -36,7 +36,7 @@ namespace AlleTia.Tasks.Pages
 
             if (enabled == MenuType.Exit)
             {
-                Detail = new LogoPage(hideMenu: true);
+                Detail = new LogoPage(showBuy: true);
             }
             else
             {

@@ -6,6 +6,8 @@ using AlleTia.Tasks.Helpers;
 using AlleTia.Tasks.Models;
 using AlleTia.Tasks.ViewModels;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlleTia.Tasks.Services.AuthenticationService))]
+
 namespace AlleTia.Tasks.Services
 {
     /// <summary>

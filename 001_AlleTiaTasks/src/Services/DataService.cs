@@ -8,6 +8,8 @@ using System.Collections.Generic;
 using Plugin.Connectivity;
 using AlleTia.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlleTia.Tasks.Services.DataService))]
+
 namespace AlleTia.Tasks.Services
 {
     /// <summary>

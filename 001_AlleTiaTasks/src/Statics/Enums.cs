@@ -11,6 +11,16 @@ namespace AlleTia.Tasks.Statics
         public static readonly double _150PercentOfLarge = Device.GetNamedSize(NamedSize.Large, typeof(Label)) * 1.5;
     }
 
+    public static class Palette
+    {
+        public static readonly Color _001 = Color.FromHex("#1565C0");
+        public static readonly Color _002 = Color.FromHex("#0D47A1");
+        public static readonly Color _006 = Color.FromHex("#424242");
+        public static readonly Color _007 = Color.FromHex("#757575");
+        public static readonly Color _018 = Color.FromHex("#1565C0");
+        public static readonly Color _019 = Color.FromHex("#ECEFF1");
+    }
+
     public static class RowSizes
     {
         public static readonly double LargeRowHeightDouble = 60.0;

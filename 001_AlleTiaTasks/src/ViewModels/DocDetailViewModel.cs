@@ -1,4 +1,3 @@
-using AlleTia.Tasks.Controls.Frame;
 using AlleTia.Tasks.Models;
 using AlleTia.Tasks.Services;
 using AlleTia.Tasks.ViewModels.Base;

@@ -2,12 +2,12 @@ using System;
 using Xamarin.Forms;
 
 using AlleTia.Tasks.Views;
-using AlleTia.Tasks.ViewModels.Docs;
 using AlleTia.Tasks.Models;
 using AlleTia.Tasks.Statics;
 
 namespace AlleTia.Tasks.Pages.Docs
 {
+	[Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
 	public abstract partial class DocsPage : DocsPageXaml, IDisposable
 	{
         public DocsPage()

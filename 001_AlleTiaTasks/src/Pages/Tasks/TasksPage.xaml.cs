@@ -7,6 +7,7 @@ namespace AlleTia.Tasks.Pages.Tasks
     using System;
     using Xamarin.Forms;
 
+    [Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public abstract partial class TasksPage : TasksPageXaml, IDisposable
     {
         public TasksPage()

@@ -49,7 +49,7 @@ namespace AlleTia.Tasks.ViewModels.Base
         /// the new value while the field still holds the old one, then PropertyChanging fires, the
         /// field is stored, onChanged runs and PropertyChanged fires.
         /// </summary>
-        protected void SetProperty<T>(ref T backingStore, T value, string propertyName, Action onChanged = null, Action<T> onChanging = null)
+        protected void SetProperty<T>(ref T backingStore, T value, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null, Action onChanged = null, Action<T> onChanging = null)
         {
             if (EqualityComparer<T>.Default.Equals(backingStore, value))
                 return;
