@@ -103,6 +103,10 @@ namespace AlleTia.Tasks.Tests
             }
         }
 
+        /// <summary>The state the server holds for the task of that number in the user's list, or null.</summary>
+        public int? ServerState(string path, string number, string user = "ivanov") =>
+            (int?)Newtonsoft.Json.Linq.JArray.Parse(Ask(path, user: user, password: user.Substring(0, 2) + "-pass")).FirstOrDefault(t => (string)t["number"] == number)?["state"];
+
         private static StringContent Json(string body) => new StringContent(body, Encoding.UTF8, "application/json");
 
         public void Dispose()
