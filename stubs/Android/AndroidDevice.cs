@@ -142,7 +142,7 @@ namespace Android.StandIn
                     case Label label when !string.IsNullOrEmpty(label.Text): text.AppendLine(label.Text); break;
                     case InputView input: text.AppendLine($"{input.StyleId ?? input.GetType().Name}: {input.Text}"); break;
                     case Picker picker: text.AppendLine($"{picker.StyleId}: {string.Join(" | ", picker.Items)}"); break;
-                    case Button button: text.AppendLine($"[{button.Text}]"); break;
+                    case Button button: text.AppendLine($"[{button.Text}]" + (button.IsEnabled ? "" : " (disabled)")); break;
                     case ListView list: Rows(list).ForEach(item => text.AppendLine("  " + string.Join("  ", Texts(item)))); break;
                 }
             }
