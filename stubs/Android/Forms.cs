@@ -26,13 +26,13 @@ namespace Xamarin.Forms
             Device.PlatformServices = new Platform.Android.PlatformServices();
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, Platform.Android.SystemResourcesProvider>();
-            MessagingCenter.Unsubscribe<Page, AlertArguments>(Context, Page.AlertSignalName);
-            MessagingCenter.Subscribe<Page, AlertArguments>(Context, Page.AlertSignalName, (page, alert) =>
-            {
-                Console.WriteLine($"Alert: {alert.Title}: {alert.Message}");
-                alert.SetResult(alert.Accept != null);
-            });
         }
+
+        static Forms() => MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Forms), Page.AlertSignalName, (page, alert) =>
+        {
+            Console.WriteLine($"Alert: {alert.Title}: {alert.Message}");
+            alert.SetResult(alert.Accept != null);
+        });
     }
 }
 
