@@ -30,14 +30,13 @@ namespace AlleTia.Tasks.Tests
 
         static AppHarness() => Console.SetOut(new OutputWriter(Console.Out));
 
-        public AppHarness(bool launch = true)
+        public AppHarness()
         {
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateTempSubdirectory().FullName);
             StartServer("http://127.0.0.1:0");
             lock (s_Output)
                 m_OutputStart = s_Output.Length;
-            if (launch)
-                Launch();
+            Launch();
         }
 
         /// <summary>What the device wrote since the harness began.</summary>
