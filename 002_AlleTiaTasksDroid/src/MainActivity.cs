@@ -28,6 +28,7 @@ namespace AlleTia.Tasks.Droid
             ToolbarResource = Resource.Layout.AlleTiaToolbar;
             TabLayoutResource = Resource.Layout.Tabs;
             LoadApplication(new App());
+            DisplayCrashReport();
         }
 
         private static void LogUnhandledException(Exception exception)

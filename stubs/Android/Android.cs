@@ -2,6 +2,7 @@
 // Android head calls. Storage is a folder on this machine (<ApplicationData>/sdcard); toasts, dialogs
 // and started intents are written to standard output, since the viewer of a file is another app.
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace Android.App
@@ -32,18 +33,36 @@ namespace Android.App
 
     public class AlertDialog
     {
+        private readonly Dictionary<string, EventHandler<DialogClickEventArgs>> m_Buttons;
+
+        private AlertDialog(Dictionary<string, EventHandler<DialogClickEventArgs>> buttons) => m_Buttons = buttons;
+
+        /// <summary>The dialog on the screen, if one is open.</summary>
+        public static AlertDialog Open { get; private set; }
+
+        /// <summary>Presses the button showing that text, which closes the dialog; false if it has none.</summary>
+        public bool Press(string text)
+        {
+            if (!m_Buttons.TryGetValue(text, out var handler))
+                return false;
+            Open = null;
+            handler?.Invoke(this, new DialogClickEventArgs());
+            return true;
+        }
+
         public class Builder
         {
             private string m_Title, m_Message;
+            private readonly Dictionary<string, EventHandler<DialogClickEventArgs>> m_Buttons = new Dictionary<string, EventHandler<DialogClickEventArgs>>();
             public Builder(Content.Context context) { }
-            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
+            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { m_Buttons[text] = handler; return this; }
+            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { m_Buttons[text] = handler; return this; }
             public Builder SetMessage(string message) { m_Message = message; return this; }
             public Builder SetTitle(string title) { m_Title = title; return this; }
             public AlertDialog Show()
             {
                 Console.WriteLine($"Dialog: {m_Title}: {m_Message}");
-                return new AlertDialog();
+                return Open = new AlertDialog(m_Buttons);
             }
         }
     }

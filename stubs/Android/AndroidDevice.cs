@@ -3,7 +3,8 @@
 // from standard input, one a line:
 //   show                 what the screen shows
 //   type <name> <text>   into the entry, editor or picker of that x:Name (or the first of that type)
-//   tap <text>           a button, toolbar item, list row or menu entry showing that text
+//   tap <text>           a button of the open dialog, or a button, toolbar item, list row or menu
+//                        entry showing that text
 //   refresh              pulls the list down to refresh it
 //   pause | resume       sends the activity to the background and back
 using System;
@@ -109,6 +110,8 @@ namespace Android.StandIn
 
         public static void Tap(string text) => Run(() =>
         {
+            if (AlertDialog.Open?.Press(text) == true)
+                return;
             var shown = Shown(Visible).ToList();
             var button = shown.OfType<Button>().FirstOrDefault(b => b.Text == text);
             var tool = Toolbar().FirstOrDefault(t => t.Text == text);

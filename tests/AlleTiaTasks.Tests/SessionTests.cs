@@ -51,14 +51,26 @@ namespace AlleTia.Tasks.Tests
         }
 
         [Fact]
-        public void UnhandledExceptionIsWrittenToFatalLog()
+        public void UnhandledExceptionIsWrittenToFatalLogAndShownAtTheNextStartUntilCleared()
         {
             using (var app = new AppHarness())
             {
                 ExceptionHandling.RaiseAppDomainUnhandledExceptionEvent(new InvalidOperationException("Сбой на главном потоке"));
-                var log = File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "fatal.log"));
-                Assert.Contains("Error: Unhandled Exception", log);
-                Assert.Contains("Сбой на главном потоке", log);
+                var path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "fatal.log");
+                Assert.Contains("Error: Unhandled Exception", File.ReadAllText(path));
+                Assert.DoesNotContain("Crash Report", app.Output);
+
+                app.Launch();
+                Assert.Contains("Dialog: Crash Report: Time: ", app.Output);
+                Assert.Contains("Сбой на главном потоке", app.Output.Substring(app.Output.IndexOf("Crash Report")));
+                AndroidDevice.Tap("Закрыть");
+                Assert.True(File.Exists(path));
+                app.Launch();
+                AndroidDevice.Tap("Очистить");
+                Assert.False(File.Exists(path));
+                var shown = app.Output.Length;
+                app.Launch();
+                Assert.DoesNotContain("Crash Report", app.Output.Substring(shown));
             }
         }
     }
