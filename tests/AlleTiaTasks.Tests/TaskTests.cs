@@ -67,6 +67,15 @@ namespace AlleTia.Tasks.Tests
                 AndroidDevice.Tap("Выполнено");
                 app.WaitGone("З-002");
                 Assert.Equal(16, app.ServerState("api/mobile/task/control", "З-002", "petrov"));
+
+                app.Server.StopAsync().Wait();
+                AndroidDevice.Tap("З-001");
+                app.WaitShown("[Выполнено]");
+                var shown = app.Output.Length;
+                AndroidDevice.Tap("Выполнено");
+                app.WaitFor<DoingTasksPage>();
+                Assert.True(AndroidDevice.WaitFor(() => app.Output.Substring(shown).Contains("Alert: Ошибка")));
+                Assert.Contains("З-001", AndroidDevice.Show());
             }
         }
 

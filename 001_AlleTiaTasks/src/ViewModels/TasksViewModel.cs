@@ -81,10 +81,10 @@ namespace AlleTia.Tasks.ViewModels
             // about a task held by another list is ignored here.
             if (m_Tasks.Contains(item))
             {
-                // The task leaves the list before the service call is awaited, so the view updates
-                // at once.
-                m_Tasks.Remove(item);
-                await m_DataClient.ChangeStateAsync(item, newState);
+                // The task leaves the list only after the service confirms the new state, so a
+                // failed change keeps it where the server still has it.
+                if (await m_DataClient.ChangeStateAsync(item, newState))
+                    m_Tasks.Remove(item);
             }
         }
         #region public properties
