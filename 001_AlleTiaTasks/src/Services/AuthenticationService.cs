@@ -18,8 +18,8 @@ namespace AlleTia.Tasks.Services
     {
         public bool IsAuthenticated { get; private set; }
         /// <summary>
-        /// Set on sign-out to stop the loop; reset on each successful sign-in so a new loop can
-        /// run.
+        /// Set on sign-out, or on the next successful sign-in, to stop the loop it was made for;
+        /// each sign-in makes a new one for its own loop.
         /// </summary>
         private ManualResetEvent m_CancelToken;
         /// <summary>
@@ -77,7 +77,8 @@ namespace AlleTia.Tasks.Services
                 // Read before the loop starts so menu checks see the new server info.
                 m_ServerInfo = await response.Content?.ReadAsStringAsync();
                 Settings.Cookie = cookie;
-                m_CancelToken.Reset();
+                m_CancelToken.Set();
+                m_CancelToken = new ManualResetEvent(false);
                 IsAuthenticated = true;
                 // Not awaited: the loop runs until the cookie is emptied, the event is set, or a
                 // re-sign-in fails.
@@ -118,16 +119,17 @@ namespace AlleTia.Tasks.Services
         private async void CheckAuthAsync()
         {
             // Each pass takes about 29 seconds of delay plus two or three 10 ms event checks.
+            var cancelToken = m_CancelToken;
             while (!Settings.Cookie.IsEmpty())
             {
-                if (m_CancelToken.WaitOne(10))
+                if (cancelToken.WaitOne(10))
                 {
                     break;
                 }
 
                 await Task.Delay(TimeSpan.FromSeconds(29));
 
-                if (m_CancelToken.WaitOne(10))
+                if (cancelToken.WaitOne(10))
                 {
                     break;
                 }
@@ -139,7 +141,7 @@ namespace AlleTia.Tasks.Services
                 {
                     // Checked again after the request, because sign-out may have happened while it
                     // was pending.
-                    if (m_CancelToken.WaitOne(10))
+                    if (cancelToken.WaitOne(10))
                     {
                         break;
                     }
@@ -163,7 +165,7 @@ namespace AlleTia.Tasks.Services
 
                 // A failed re-sign-in ends the loop with the session cleared; only a new explicit
                 // sign-in restarts it.
-                if (!response.IsSuccessStatusCode || m_CancelToken.WaitOne(10))
+                if (!response.IsSuccessStatusCode || cancelToken.WaitOne(10))
                 {
                     break;
                 }
