@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Xamarin.Forms;
 
 using AlleTia.Tasks.Views;
@@ -16,8 +17,9 @@ namespace AlleTia.Tasks.Pages.Docs
 		}
 
 		/// <summary>
-		/// Runs on every appearance, so toolbar items are cleared and rebuilt each time; data loads
-		/// only once, until the view model reports it is initialized.
+		/// Runs on every appearance, so toolbar items are cleared and rebuilt each time and the
+		/// floating button is added only while the layout has none; data loads only once, until the
+		/// view model reports it is initialized.
 		/// </summary>
 		protected override async void OnAppearing()
 		{
@@ -41,7 +43,7 @@ namespace AlleTia.Tasks.Pages.Docs
 							await CreateDoc();
 						}));
 					}
-					else if(Device.RuntimePlatform.Equals("Android", StringComparison.CurrentCultureIgnoreCase))
+					else if(Device.RuntimePlatform.Equals("Android", StringComparison.CurrentCultureIgnoreCase) && !mainLayout.Children.OfType<FloatingActionButtonView>().Any())
 					{
 						FloatingActionButtonView btn = new FloatingActionButtonView()
 						{

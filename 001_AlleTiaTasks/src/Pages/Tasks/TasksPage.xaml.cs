@@ -5,6 +5,7 @@ namespace AlleTia.Tasks.Pages.Tasks
     using AlleTia.Tasks.Statics;
     using AlleTia.Tasks.Views;
     using System;
+    using System.Linq;
     using Xamarin.Forms;
 
     [Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
@@ -17,7 +18,7 @@ namespace AlleTia.Tasks.Pages.Tasks
 
         /// <summary>
         /// OnAppearing runs each time the page is shown, so every step here must tolerate repeats;
-        /// on Android a new floating button is added to mainLayout on each appearance.
+        /// on Android the floating button is added to mainLayout only while it has none.
         /// </summary>
         protected async override void OnAppearing()
         {
@@ -34,7 +35,7 @@ namespace AlleTia.Tasks.Pages.Tasks
                         ToolbarItems.Clear();
                         ToolbarItems.Add(new ToolbarItem("Add", "add_ios_gray", async () => { await CreateTask(); }));
                     }
-                    else if (Device.RuntimePlatform.Equals("Android", StringComparison.CurrentCultureIgnoreCase))
+                    else if (Device.RuntimePlatform.Equals("Android", StringComparison.CurrentCultureIgnoreCase) && !mainLayout.Children.OfType<FloatingActionButtonView>().Any())
                     {
                         var add = new FloatingActionButtonView
                         {
