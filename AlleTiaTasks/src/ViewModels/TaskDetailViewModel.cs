@@ -6,6 +6,7 @@ namespace AlleTia.Tasks.ViewModels
     using System.Windows.Input;
     using Models;
     using Services;
+    using Statics;
     using Xamarin.Forms;
     using ViewModels.Base;
 
@@ -341,16 +342,16 @@ namespace AlleTia.Tasks.ViewModels
             if (m_Status == Status.Approving)
             {
                 // лист согласования => отменяем
-                MessagingCenter.Send<TaskItem>(m_Task, "TASK_CANCEL");
+                MessagingCenter.Send<TaskItem>(m_Task, MessagingServiceConstants.TASK_CANCEL);
                 return;
             }
             // Idle sends accept; Control sends processing only for state 16; Doing sends nothing.
             switch (m_Status)
             {
-                case Status.Idle: MessagingCenter.Send<TaskItem>(m_Task, "TASK_ACCEPTED"); break;
+                case Status.Idle: MessagingCenter.Send<TaskItem>(m_Task, MessagingServiceConstants.TASK_ACCEPTED); break;
                 case Status.Control:
                     if (m_Task.State == 16)
-                        MessagingCenter.Send<TaskItem>(m_Task, "TASK_PROCESSING");
+                        MessagingCenter.Send<TaskItem>(m_Task, MessagingServiceConstants.TASK_PROCESSING);
                     break;
             }
         }
@@ -362,21 +363,21 @@ namespace AlleTia.Tasks.ViewModels
             // During approval the right button always sends close.
             if (m_Status == Status.Approving)
             {
-                MessagingCenter.Send<TaskItem>(m_Task, "TASK_CLOSED");
+                MessagingCenter.Send<TaskItem>(m_Task, MessagingServiceConstants.TASK_CLOSED);
                 return;
             }
             switch (m_Status)
             {
                 case Status.Idle:
                 case Status.Doing:
-                    MessagingCenter.Send<TaskItem>(m_Task, "TASK_DONE");
+                    MessagingCenter.Send<TaskItem>(m_Task, MessagingServiceConstants.TASK_DONE);
                     break;
                 // This branch covers Control: state 16 sends close, any other state sends cancel.
                 default:
                     if (m_Task.State == 16)
-                        MessagingCenter.Send<TaskItem>(m_Task, "TASK_CLOSED");
+                        MessagingCenter.Send<TaskItem>(m_Task, MessagingServiceConstants.TASK_CLOSED);
                     else
-                        MessagingCenter.Send<TaskItem>(m_Task, "TASK_CANCEL");
+                        MessagingCenter.Send<TaskItem>(m_Task, MessagingServiceConstants.TASK_CANCEL);
                     break;
             }
         }

@@ -6,6 +6,7 @@ namespace AlleTia.Tasks.ViewModels
     using System.Threading.Tasks;
     using Models;
     using Services;
+    using Statics;
     using Xamarin.Forms;
     using ViewModels.Base;
 
@@ -216,15 +217,15 @@ namespace AlleTia.Tasks.ViewModels
             Icon = new FileImageSource { File = "sales.png" };
             // Both this list and the Doing list handle TASK_ACCEPTED: this one removes the task
             // and the other adds it, so one message moves the task between them.
-            MessagingCenter.Subscribe<TaskItem>(this, "TASK_ACCEPTED", (task) => RemoveTask(task, TaskState.Accepted));
+            MessagingCenter.Subscribe<TaskItem>(this, MessagingServiceConstants.TASK_ACCEPTED, (task) => RemoveTask(task, TaskState.Accepted));
             // TASK_DONE reaches both lists, and each removes only tasks in the states it checks
             // for.
-            MessagingCenter.Subscribe<TaskItem>(this, "TASK_DONE", (task) => DoneTask(task));
+            MessagingCenter.Subscribe<TaskItem>(this, MessagingServiceConstants.TASK_DONE, (task) => DoneTask(task));
         }
         protected override void UnSubscribeEvents()
         {
-            MessagingCenter.Unsubscribe<TaskItem>(this, "TASK_ACCEPTED");
-            MessagingCenter.Unsubscribe<TaskItem>(this, "TASK_DONE");
+            MessagingCenter.Unsubscribe<TaskItem>(this, MessagingServiceConstants.TASK_ACCEPTED);
+            MessagingCenter.Unsubscribe<TaskItem>(this, MessagingServiceConstants.TASK_DONE);
         }
         /// <summary>
         /// загрузка данных с сервиса
@@ -296,13 +297,13 @@ namespace AlleTia.Tasks.ViewModels
         {
             Title = "В работе";
             Icon = new FileImageSource { File = "customers.png" };
-            MessagingCenter.Subscribe<TaskItem>(this, "TASK_ACCEPTED", (task) => AcceptTask(task));
-            MessagingCenter.Subscribe<TaskItem>(this, "TASK_DONE", (task) => DoneTask(task));
+            MessagingCenter.Subscribe<TaskItem>(this, MessagingServiceConstants.TASK_ACCEPTED, (task) => AcceptTask(task));
+            MessagingCenter.Subscribe<TaskItem>(this, MessagingServiceConstants.TASK_DONE, (task) => DoneTask(task));
         }
         protected override void UnSubscribeEvents()
         {
-            MessagingCenter.Unsubscribe<TaskItem>(this, "TASK_ACCEPTED");
-            MessagingCenter.Unsubscribe<TaskItem>(this, "TASK_DONE");
+            MessagingCenter.Unsubscribe<TaskItem>(this, MessagingServiceConstants.TASK_ACCEPTED);
+            MessagingCenter.Unsubscribe<TaskItem>(this, MessagingServiceConstants.TASK_DONE);
         }
         /// <summary>
         /// загрузка данных с сервиса

@@ -31,19 +31,19 @@ namespace AlleTia.Tasks.ViewModels
             Icon = new FileImageSource { File = "products.png" };
 
             // Выполнение
-            MessagingCenter.Subscribe<TaskItem>(this, "TASK_PROCESSING",
+            MessagingCenter.Subscribe<TaskItem>(this, MessagingServiceConstants.TASK_PROCESSING,
                 task => ProcessingTask(task));
 
             // Решение
-            MessagingCenter.Subscribe<TaskItem>(this, "TASK_CLOSED",
+            MessagingCenter.Subscribe<TaskItem>(this, MessagingServiceConstants.TASK_CLOSED,
                 task => RemoveTask(task, TaskState.Closed));
 
             // Отклонение
-            MessagingCenter.Subscribe<TaskItem>(this, "TASK_CANCEL",
+            MessagingCenter.Subscribe<TaskItem>(this, MessagingServiceConstants.TASK_CANCEL,
                 task => RemoveTask(task, TaskState.Canceled));
 
             // Новые задачи
-            MessagingCenter.Subscribe<TaskItem>(this, "TASK_NEW",
+            MessagingCenter.Subscribe<TaskItem>(this, MessagingServiceConstants.TASK_NEW,
                 task => CreateTask(task));
         }
 
@@ -52,10 +52,10 @@ namespace AlleTia.Tasks.ViewModels
         {
             // These keys must match those in SubscribeEvents. A key left subscribed keeps its
             // handler running on this instance.
-            MessagingCenter.Unsubscribe<TaskItem>(this, "TASK_PROCESSING");
-            MessagingCenter.Unsubscribe<TaskItem>(this, "TASK_CLOSED");
-            MessagingCenter.Unsubscribe<TaskItem>(this, "TASK_CANCEL");
-            MessagingCenter.Unsubscribe<TaskItem>(this, "TASK_NEW");
+            MessagingCenter.Unsubscribe<TaskItem>(this, MessagingServiceConstants.TASK_PROCESSING);
+            MessagingCenter.Unsubscribe<TaskItem>(this, MessagingServiceConstants.TASK_CLOSED);
+            MessagingCenter.Unsubscribe<TaskItem>(this, MessagingServiceConstants.TASK_CANCEL);
+            MessagingCenter.Unsubscribe<TaskItem>(this, MessagingServiceConstants.TASK_NEW);
         }
 
         // Инициализация списка
@@ -121,19 +121,19 @@ namespace AlleTia.Tasks.ViewModels
             Icon = new FileImageSource { File = "about.png" };
 
             // Отменить (отклонить документ)
-            MessagingCenter.Subscribe<TaskItem>(this, "TASK_CANCEL",
+            MessagingCenter.Subscribe<TaskItem>(this, MessagingServiceConstants.TASK_CANCEL,
                 task => RejectTask(task));
 
             // Исполнить (подтвердить документ)
-            MessagingCenter.Subscribe<TaskItem>(this, "TASK_CLOSED",
+            MessagingCenter.Subscribe<TaskItem>(this, MessagingServiceConstants.TASK_CLOSED,
                 task => DoneTask(task));
         }
 
         // Отписки
         protected override void UnSubscribeEvents()
         {
-            MessagingCenter.Unsubscribe<TaskItem>(this, "TASK_CANCEL");
-            MessagingCenter.Unsubscribe<TaskItem>(this, "TASK_CLOSED");
+            MessagingCenter.Unsubscribe<TaskItem>(this, MessagingServiceConstants.TASK_CANCEL);
+            MessagingCenter.Unsubscribe<TaskItem>(this, MessagingServiceConstants.TASK_CLOSED);
         }
 
         // Инициализация списка

@@ -6,6 +6,7 @@ using Xamarin.Forms;
 
 using AlleTia.Tasks.Models;
 using AlleTia.Tasks.Services;
+using AlleTia.Tasks.Statics;
 
 namespace AlleTia.Tasks.Pages.Tasks
 {
@@ -81,7 +82,7 @@ namespace AlleTia.Tasks.Pages.Tasks
 					{
 						// Other screens listening for "TASK_NEW" get the created task before this
 						// page closes.
-						MessagingCenter.Send<TaskItem> (created, "TASK_NEW");						
+						MessagingCenter.Send<TaskItem> (created, MessagingServiceConstants.TASK_NEW);						
 						await Navigation.PopModalAsync();
 					}
 					else
