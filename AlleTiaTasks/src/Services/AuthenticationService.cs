@@ -86,7 +86,7 @@ namespace AlleTia.Tasks.Services
                 return await Task.FromResult(true);
             }
 
-            if (response.StatusCode == (System.Net.HttpStatusCode)502)
+            if (response.StatusCode == System.Net.HttpStatusCode.BadGateway)
             {
                 if (reportBadGateway)
                 {

@@ -48,15 +48,15 @@ namespace AlleTia.Tasks.ViewModels
             m_Status = status;
             m_LeftActionText = "Принять";
             m_LeftActionVisible = false;
-            // This default depends only on state 16; the second switch below overwrites it for
+            // This default depends only on Done; the second switch below overwrites it for
             // every status except Control.
-            m_RightActionText = m_Task.State == 16 ? "Завершить" : "Отменить";
+            m_RightActionText = m_Task.State == (int)TaskState.Done ? "Завершить" : "Отменить";
             PersonTitle = "Инициатор:";
             Title = m_Task.Number;
             // The command parameter is the tapped item, passed through to OpenFile untouched.
             OpenFileCommand = new Command(async (item) => await OpenFile(item));
             // Idle always shows the left button with the accept caption; Approving and Control
-            // relabel it to reject and show it only for state 16; Doing leaves it hidden.
+            // relabel it to reject and show it only for Done; Doing leaves it hidden.
             switch (m_Status)
             {
                 case Status.Idle:
@@ -65,7 +65,7 @@ namespace AlleTia.Tasks.ViewModels
                 case Status.Approving:
                 case Status.Control:
                     m_LeftActionText = "Отклонить";
-                    m_LeftActionVisible = m_Task.State == 16;
+                    m_LeftActionVisible = m_Task.State == (int)TaskState.Done;
                     break;
             }
             // This runs after the first switch: Idle, Doing and Approving always get the done
@@ -345,12 +345,12 @@ namespace AlleTia.Tasks.ViewModels
                 MessagingCenter.Send<TaskItem>(m_Task, MessagingServiceConstants.TASK_CANCEL);
                 return;
             }
-            // Idle sends accept; Control sends processing only for state 16; Doing sends nothing.
+            // Idle sends accept; Control sends processing only for Done; Doing sends nothing.
             switch (m_Status)
             {
                 case Status.Idle: MessagingCenter.Send<TaskItem>(m_Task, MessagingServiceConstants.TASK_ACCEPTED); break;
                 case Status.Control:
-                    if (m_Task.State == 16)
+                    if (m_Task.State == (int)TaskState.Done)
                         MessagingCenter.Send<TaskItem>(m_Task, MessagingServiceConstants.TASK_PROCESSING);
                     break;
             }
@@ -372,9 +372,9 @@ namespace AlleTia.Tasks.ViewModels
                 case Status.Doing:
                     MessagingCenter.Send<TaskItem>(m_Task, MessagingServiceConstants.TASK_DONE);
                     break;
-                // This branch covers Control: state 16 sends close, any other state sends cancel.
+                // This branch covers Control: Done sends close, any other state sends cancel.
                 default:
-                    if (m_Task.State == 16)
+                    if (m_Task.State == (int)TaskState.Done)
                         MessagingCenter.Send<TaskItem>(m_Task, MessagingServiceConstants.TASK_CLOSED);
                     else
                         MessagingCenter.Send<TaskItem>(m_Task, MessagingServiceConstants.TASK_CANCEL);

@@ -250,9 +250,9 @@ namespace AlleTia.Tasks.ViewModels
         }
         private void DoneTask(TaskItem item)
         {
-            // Only tasks in state 2 are removed here; RemoveTask also skips tasks not in this
+            // Only Idle tasks are removed here; RemoveTask also skips tasks not in this
             // list.
-            if (item.State == 2)
+            if (item.State == (int)TaskState.Idle)
                 RemoveTask(item, TaskState.Done);
         }
     }
@@ -327,9 +327,9 @@ namespace AlleTia.Tasks.ViewModels
         {
             if (!this.Tasks.Contains(item))
             {
-                // The accepted task gets state 4 before it is added, so DoneTask in this list will
+                // The task is set to Accepted before it is added, so DoneTask in this list will
                 // match it later.
-                item.State = 4;
+                item.State = (int)TaskState.Accepted;
                 this.Tasks.Add(item);
                 // The list is rebuilt sorted by Deadline, which replaces the collection instance;
                 // loads and refreshes keep the order returned by the data service.
@@ -338,8 +338,8 @@ namespace AlleTia.Tasks.ViewModels
         }
         private void DoneTask(TaskItem item)
         {
-            // Tasks in state 4 or 8 are removed; any other state leaves the list unchanged.
-            if ((item.State == 4) || (item.State == 8))
+            // Accepted and Processing tasks are removed; any other state leaves the list unchanged.
+            if ((item.State == (int)TaskState.Accepted) || (item.State == (int)TaskState.Processing))
                 RemoveTask(item, TaskState.Done);
         }
     }
