@@ -1,3 +1,4 @@
+using AlleTia.Core;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -177,7 +178,7 @@ namespace AlleTia.Tasks.ViewModels
         // Номер версии
         public string Version
         {
-            get { return "6.8.0.0".TrimEnd(".0".ToCharArray()); }
+            get { return ProductInfo.SatelliteContractVersion.TrimEnd(".0".ToCharArray()); }
         }
 
         // Адрес сервера

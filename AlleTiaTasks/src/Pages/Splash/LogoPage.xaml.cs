@@ -1,3 +1,4 @@
+using AlleTia.Core;
 using AlleTia.Tasks.Statics;
 using AlleTia.Tasks.ViewModels.Base;
 using System;
@@ -31,7 +32,7 @@ namespace AlleTia.Tasks.Pages.Splash
         {
             get
             {
-                return "6.8.0.0".TrimEnd(".0".ToCharArray());
+                return ProductInfo.SatelliteContractVersion.TrimEnd(".0".ToCharArray());
             }
         }
 
