@@ -13,16 +13,14 @@ namespace AlleTia.Tasks.Helpers
         {
             byte[] bytesForIV = UTF8Encoding.UTF8.GetBytes(password);
             var iVhashProvider = HashAlgorithmProvider.OpenAlgorithm(HashAlgorithm.Md5);
-            byte[] iVHash = iVhashProvider.HashData(bytesForIV);
-            return iVHash;
+            return iVhashProvider.HashData(bytesForIV);
         }
 
         private static byte[] CreateKey(this string password)
         {
             byte[] bytesForKey = UTF8Encoding.UTF8.GetBytes(password);
             var keyhashProvider = HashAlgorithmProvider.OpenAlgorithm(HashAlgorithm.Sha256);
-            byte[] keyHash = keyhashProvider.HashData(bytesForKey);
-            return keyHash;
+            return keyhashProvider.HashData(bytesForKey);
         }
 
         public static async Task<string> Encrypt(this string data, string password)

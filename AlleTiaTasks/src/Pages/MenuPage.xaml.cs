@@ -41,7 +41,7 @@ namespace AlleTia.Tasks.Pages
                 HomeMenuItem item = (HomeMenuItem)e.SelectedItem;
 
 				var id = item.MenuType;
-				if (id == AlleTia.Tasks.Models.MenuType.Exit)
+				if (id == MenuType.Exit)
 				{
 					await m_Root.LogoutAsync();
 				}

@@ -157,10 +157,6 @@ namespace System.Net.Http
                 await AlleTia.Tasks.App.ShowErrorAlert(await response.Content.ReadAsStringAsync(), title);
         }
 
-        static NetExtention()
-        {
-        }
-
         private const string s_CookieName = ".AspNetCore.Session";
 
         private static CookieContainer s_Cookies;

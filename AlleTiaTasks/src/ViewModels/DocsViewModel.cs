@@ -234,7 +234,7 @@ namespace AlleTia.Tasks.ViewModels
             // Refresh keeps the same collection and refills it, always with a null filter, so the
             // results of an earlier search are replaced by the full list.
             this.Docs.Clear();
-            this.Docs.AddRange((await m_DataClient.GetDocsAsync(null)));
+            this.Docs.AddRange(await m_DataClient.GetDocsAsync(null));
         }
     }
 }

@@ -388,9 +388,8 @@ namespace AlleTia.Tasks.ViewModels
         public async Task OpenFile(object item)
         {
             // Parameters that are not a FileItem are ignored.
-            if (item is FileItem)
+            if (item is FileItem file)
             {
-                var file = (item as FileItem);
                 var content = await m_DataClient.GetFileContentAsync(file.ID);
                 // A null or zero-length download is never handed to the platform.
                 if (content == null)

@@ -246,7 +246,7 @@ namespace AlleTia.Tasks.ViewModels
         {
             // Refresh keeps the same collection instance and refills it.
             this.Tasks.Clear();
-            this.Tasks.AddRange((await m_DataClient.GetTasksAsync(Status.Idle)));
+            this.Tasks.AddRange(await m_DataClient.GetTasksAsync(Status.Idle));
         }
         private void DoneTask(TaskItem item)
         {
@@ -321,7 +321,7 @@ namespace AlleTia.Tasks.ViewModels
         protected override async Task RefreshData()
         {
             this.Tasks.Clear();
-            this.Tasks.AddRange((await m_DataClient.GetTasksAsync(Status.Doing)));
+            this.Tasks.AddRange(await m_DataClient.GetTasksAsync(Status.Doing));
         }
         private void AcceptTask(TaskItem item)
         {

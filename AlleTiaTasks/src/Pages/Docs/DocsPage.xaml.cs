@@ -51,7 +51,7 @@ namespace AlleTia.Tasks.Pages.Docs
 							ColorNormal = Palette._001,
 							ColorPressed = Palette._002,
 							ColorRipple = Palette._001,
-							Clicked = (sender, e) => AddButton_Clicked(sender, e)
+							Clicked = AddButton_Clicked
 						};
 						AbsoluteLayout.SetLayoutFlags(btn, AbsoluteLayoutFlags.PositionProportional);
 						// Proportional position (1,1) pins the button to the bottom-right corner

@@ -4,7 +4,7 @@ using Xamarin.Forms.Xaml;
 
 namespace AlleTia.Tasks.Pages.Tasks
 {
-    public partial class TaskDetailPage : global::AlleTia.Tasks.Pages.Tasks.TaskDetailPageXaml
+    public partial class TaskDetailPage : TaskDetailPageXaml
     {
         public TaskDetailPage (AlleTia.Tasks.Models.TaskItem task, AlleTia.Tasks.Services.Status status)
         {

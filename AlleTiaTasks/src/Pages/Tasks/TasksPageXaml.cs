@@ -95,7 +95,7 @@ namespace AlleTia.Tasks.Pages.Tasks
             // editor is at x 10 and 280 wide, so Cancel is at 10 + 280 - 100 = 190 with width 100.
             // It shares Send's Y.
             relativeLayout.Children.Add(cancelButton,
-                Constraint.RelativeToView(editorComment, (parent, view) => { return view.X + view.Width - ((RelativeLayout)parent).Width / 3; }),
+                Constraint.RelativeToView(editorComment, (parent, view) => { return view.X + view.Width - parent.Width / 3; }),
                 Constraint.RelativeToView(sendButton, (parent, view) => { return view.Y; }),
                 Constraint.RelativeToParent((parent) => { return parent.Width / 3; })
             );
