@@ -20,7 +20,7 @@ namespace AlleTia.Tasks.Droid
         {
             // The extension includes the leading dot, for example ".pdf". It is computed before
             // the try block so the "no viewer" notice can name it.
-            string exp = Path.GetExtension(fileName).ToLower();
+            string extension = Path.GetExtension(fileName).ToLower();
             try
             {
                 string stordir = Android.OS.Environment
@@ -28,11 +28,11 @@ namespace AlleTia.Tasks.Droid
                 stordir = Path.Combine(stordir, "AlleTia");
                 if (!Directory.Exists(stordir))
                     Directory.CreateDirectory(stordir);
-                string tempPath = Path.Combine(stordir, fileName);
+                string filePath = Path.Combine(stordir, fileName);
                 // A file with the same name in the folder is overwritten, so reopening a document
                 // replaces the earlier copy.
-                File.WriteAllBytes(tempPath, bytes);
-                Java.IO.File file = new Java.IO.File(tempPath);
+                File.WriteAllBytes(filePath, bytes);
+                Java.IO.File file = new Java.IO.File(filePath);
                 file.SetReadable(true);
                 file.SetWritable(true);
                 Android.Net.Uri uri = Android.Net.Uri.FromFile(file);
@@ -55,7 +55,7 @@ namespace AlleTia.Tasks.Droid
             }
             catch (ActivityNotFoundException)
             {
-                Toast.MakeText(Xamarin.Forms.Forms.Context, "Не найдено приложение для просмотра файлов \"" + exp + "\"", ToastLength.Long).Show();
+                Toast.MakeText(Xamarin.Forms.Forms.Context, "Не найдено приложение для просмотра файлов \"" + extension + "\"", ToastLength.Long).Show();
             }
             catch(Exception ex)
             {

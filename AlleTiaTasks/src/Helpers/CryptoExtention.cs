@@ -12,30 +12,30 @@ namespace AlleTia.Tasks.Helpers
         private static byte[] CreateIV(this string password)
         {
             byte[] bytesForIV = UTF8Encoding.UTF8.GetBytes(password);
-            var iVhashProvider = HashAlgorithmProvider.OpenAlgorithm(HashAlgorithm.Md5);
-            return iVhashProvider.HashData(bytesForIV);
+            var ivHashProvider = HashAlgorithmProvider.OpenAlgorithm(HashAlgorithm.Md5);
+            return ivHashProvider.HashData(bytesForIV);
         }
 
         private static byte[] CreateKey(this string password)
         {
             byte[] bytesForKey = UTF8Encoding.UTF8.GetBytes(password);
-            var keyhashProvider = HashAlgorithmProvider.OpenAlgorithm(HashAlgorithm.Sha256);
-            return keyhashProvider.HashData(bytesForKey);
+            var keyHashProvider = HashAlgorithmProvider.OpenAlgorithm(HashAlgorithm.Sha256);
+            return keyHashProvider.HashData(bytesForKey);
         }
 
         public static async Task<string> Encrypt(this string data, string password)
         {
             try
             {
-                var _key = password.CreateKey();
-                var _iv = password.CreateIV();
+                var key = password.CreateKey();
+                var iv = password.CreateIV();
                 var myAlg = WinRTCrypto.SymmetricKeyAlgorithmProvider.OpenAlgorithm(SymmetricAlgorithm.AesCbcPkcs7);
 
-                using (var symetricKey = myAlg.CreateSymmetricKey(_key))
+                using (var symmetricKey = myAlg.CreateSymmetricKey(key))
                 {
                     using (MemoryStream stream = new MemoryStream())
                     {
-                        using (var encryptor = WinRTCrypto.CryptographicEngine.CreateEncryptor(symetricKey, _iv))
+                        using (var encryptor = WinRTCrypto.CryptographicEngine.CreateEncryptor(symmetricKey, iv))
                         {
                             using (CryptoStream cryptoStream = new CryptoStream(stream, encryptor, CryptoStreamMode.Write))
                             {
@@ -57,16 +57,16 @@ namespace AlleTia.Tasks.Helpers
         {
             try
             {
-                var _key = password.CreateKey();
-                var _ive = password.CreateIV();
+                var key = password.CreateKey();
+                var iv = password.CreateIV();
                 var myAlg = WinRTCrypto.SymmetricKeyAlgorithmProvider.OpenAlgorithm(SymmetricAlgorithm.AesCbcPkcs7);
 
-                using (var symetricKey = myAlg.CreateSymmetricKey(_key))
+                using (var symmetricKey = myAlg.CreateSymmetricKey(key))
                 {
                     byte[] bytDataToDecrypt = Convert.FromBase64String(data);
                     using (MemoryStream stream = new MemoryStream(bytDataToDecrypt))
                     {
-                        using (var decryptor = WinRTCrypto.CryptographicEngine.CreateDecryptor(symetricKey, _ive))
+                        using (var decryptor = WinRTCrypto.CryptographicEngine.CreateDecryptor(symmetricKey, iv))
                         {
                             using (CryptoStream cryptoStream = new CryptoStream(stream, decryptor, CryptoStreamMode.Read))
                             {

@@ -21,7 +21,7 @@ namespace AlleTia.Tasks.Pages
         /// <summary>
         /// Called whenever a cached page is shown again.
         /// </summary>
-        public void UpadteRootData()
+        public void UpdateRootData()
         {
             (RootPage as IRootNavigationPage)?.LoadData();
         }

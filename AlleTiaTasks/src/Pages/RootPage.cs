@@ -116,7 +116,7 @@ namespace AlleTia.Tasks.Pages
 
             if (update)
             {
-                page.UpadteRootData();
+                page.UpdateRootData();
             }
 
         }

@@ -84,7 +84,7 @@ namespace System.Net.Http
             {
                 s_Cookies = new CookieContainer();
                 if (!string.IsNullOrWhiteSpace(value))
-                    s_Cookies.Add(uri, new Cookie(s_CookieName, value));
+                    s_Cookies.Add(uri, new Cookie(c_CookieName, value));
             }
         }
 
@@ -96,7 +96,7 @@ namespace System.Net.Http
         {
             var uri = GetUri(path);
             if (uri != null && s_Cookies != null)
-                return s_Cookies.GetCookies(uri).OfType<Cookie>().FirstOrDefault(x => x.Name == s_CookieName)?.Value;
+                return s_Cookies.GetCookies(uri).OfType<Cookie>().FirstOrDefault(x => x.Name == c_CookieName)?.Value;
             return null;
         }
 
@@ -157,7 +157,7 @@ namespace System.Net.Http
                 await AlleTia.Tasks.App.ShowErrorAlert(await response.Content.ReadAsStringAsync(), title);
         }
 
-        private const string s_CookieName = ".AspNetCore.Session";
+        private const string c_CookieName = ".AspNetCore.Session";
 
         private static CookieContainer s_Cookies;
 

@@ -34,7 +34,7 @@ namespace AlleTia.Tasks.ViewModels
             OpenFileCommand = new Command(async item => await OpenFile(item));
         }
 
-        public DocItem Task => m_Doc;
+        public DocItem Doc => m_Doc;
         public string Subject => m_Doc.Subject;
         public DateTime? Date => m_Doc.Date;
 

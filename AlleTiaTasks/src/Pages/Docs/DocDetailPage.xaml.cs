@@ -8,12 +8,12 @@ namespace AlleTia.Tasks.Pages.Docs
 
     public partial class DocDetailPage : DocDetailPageXaml
     {
-        public DocDetailPage(DocItem task)
+        public DocDetailPage(DocItem doc)
         {
             InitializeComponent();
             // The view model gets the passed item; the XAML bindings (IsBusy, Files, HasFiles) all
             // resolve against it.
-            var viewModel = new DocDetailViewModel(task);
+            var viewModel = new DocDetailViewModel(doc);
             BindingContext = viewModel;
             ToolbarItems.Add(new ToolbarItem("Закрыть", "exit.png", async () =>
             {

@@ -101,12 +101,12 @@ namespace AlleTia.Tasks.Pages.Docs
 
 			if(visible)
 			{
-				var tmp = (editorFind.Text ?? string.Empty).Trim();
+				var text = (editorFind.Text ?? string.Empty).Trim();
 
 				editorFind.Text = null;
 				editorFind.Unfocus();
 
-				await ViewModel.Find(tmp);
+				await ViewModel.Find(text);
 			}
 			else
 			{

@@ -67,8 +67,8 @@ namespace AlleTia.Tasks.Pages.Tasks
         {
             // Items come from the Tasks binding, so each tapped item is expected to be a TaskItem;
             // any other type throws here.
-            var i = (TaskItem)e.Item;
-            await Navigation.PushAsync(new TaskDetailPage(i, BindingContext.Status));
+            var task = (TaskItem)e.Item;
+            await Navigation.PushAsync(new TaskDetailPage(task, BindingContext.Status));
         }
 
         private async void AddButton_Clicked(object sender, EventArgs e)
